@@ -1,11 +1,8 @@
 using System;
-using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
 using System.IO.Ports;
 using System.Windows.Forms;
-using ComponentFactory.Krypton.Ribbon;
 using Steema.TeeChart.Styles;
-using Steema.TeeChart.Drawing;
 
 namespace MileNor
 {

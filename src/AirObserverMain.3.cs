@@ -1,5 +1,4 @@
 using System;
-using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
 using System.IO;
 using System.IO.Ports;
@@ -7,7 +6,6 @@ using Google.KML;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ComponentFactory.Krypton.Ribbon;
 using System.Text;
 using FTD2XX_NET;
 using Steema.TeeChart.Styles;

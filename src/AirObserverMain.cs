@@ -11,12 +11,7 @@ using System.Timers;
 using System.Windows.Forms;
 
 using Steema.TeeChart;
-using Steema.TeeChart.Editors;
-using Steema.TeeChart.Export;
-using Steema.TeeChart.Functions;
 using Steema.TeeChart.Styles;
-using Steema.TeeChart.Themes;
-using Steema.TeeChart.Tools;
 using ComponentFactory.Krypton.Toolkit;
 
 

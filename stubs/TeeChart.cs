@@ -1,0 +1,314 @@
+// Stand-in for the TeeChart charting control (Steema.TeeChart), which no registry serves: a
+// control that draws its series scaled to its axes, two header lines, pixel/value conversion on
+// the axes, rectangle zoom with undo, and a click on a series point. X is the bottom axis
+// (longitude), Y the left axis (latitude).
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Steema.TeeChart.Styles;
+
+namespace Steema.TeeChart
+{
+    public delegate void SeriesEventHandler(object sender, Series s, int valueIndex, MouseEventArgs e);
+
+    public class TChart : Control
+    {
+        private const int PlotMargin = 40;
+        private const int HeaderHeight = 40;
+        private const int ClickTolerance = 8;
+
+        public TChart()
+        {
+            DoubleBuffered = true;
+            BackColor = Color.White;
+            Header = new Header();
+            Series = new List<Series>();
+            Axes = new Axes(this);
+            Zoom = new Zoom(this);
+        }
+
+        public Header Header { get; private set; }
+        public Axes Axes { get; private set; }
+        public Zoom Zoom { get; private set; }
+        public List<Series> Series { get; private set; }
+
+        public event EventHandler Zoomed;
+        public event SeriesEventHandler ClickSeries;
+
+        /// <summary>The pixel rectangle the series are drawn in.</summary>
+        internal Rectangle PlotRect
+        {
+            get
+            {
+                return new Rectangle(PlotMargin, HeaderHeight, Math.Max(1, Width - 2 * PlotMargin), Math.Max(1, Height - HeaderHeight - PlotMargin));
+            }
+        }
+
+        /// <summary>The zoomed range, or else the range of every drawn point.</summary>
+        internal RectangleD Range
+        {
+            get
+            {
+                if (Zoom.Current != null) return Zoom.Current.Value;
+                double minX = double.MaxValue, maxX = double.MinValue, minY = double.MaxValue, maxY = double.MinValue;
+                foreach (Series s in Series)
+                {
+                    foreach (PointD p in s.Data)
+                    {
+                        if (double.IsNaN(p.X)) continue;
+                        minX = Math.Min(minX, p.X); maxX = Math.Max(maxX, p.X);
+                        minY = Math.Min(minY, p.Y); maxY = Math.Max(maxY, p.Y);
+                    }
+                }
+                if (minX > maxX) return new RectangleD(0, 0, 1, 1);
+                double padX = Math.Max((maxX - minX) * 0.05, 0.001), padY = Math.Max((maxY - minY) * 0.05, 0.001);
+                return new RectangleD(minX - padX, minY - padY, maxX + padX, maxY + padY);
+            }
+        }
+
+        internal void OnZoomed()
+        {
+            Invalidate();
+            if (Zoomed != null) Zoomed(this, EventArgs.Empty);
+        }
+
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            Invalidate();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Graphics g = e.Graphics;
+            Rectangle plot = PlotRect;
+            for (int i = 0; i < Header.Lines.Length; i++)
+            {
+                TextRenderer.DrawText(g, Header.Lines[i], Font, new Rectangle(0, 4 + i * 16, Width, 16), Color.Black, TextFormatFlags.HorizontalCenter);
+            }
+            g.DrawRectangle(Pens.Gray, plot);
+            RectangleD r = Range;
+            TextRenderer.DrawText(g, r.MinY.ToString("0.####"), Font, new Point(0, plot.Bottom - 14), Color.Gray);
+            TextRenderer.DrawText(g, r.MaxY.ToString("0.####"), Font, new Point(0, plot.Top), Color.Gray);
+            TextRenderer.DrawText(g, r.MinX.ToString("0.####"), Font, new Point(plot.Left, plot.Bottom + 2), Color.Gray);
+            TextRenderer.DrawText(g, r.MaxX.ToString("0.####"), Font, new Point(plot.Right - 50, plot.Bottom + 2), Color.Gray);
+            g.SetClip(plot);
+            foreach (Series s in Series)
+            {
+                if (s.Active) s.Draw(g, this);
+            }
+        }
+
+        internal Point ToPixel(PointD p)
+        {
+            return new Point(Axes.Bottom.CalcXPosValue(p.X), Axes.Left.CalcYPosValue(p.Y));
+        }
+
+        /// <summary>Raises ClickSeries for each series with a point near the click, giving the nearest one.</summary>
+        protected override void OnMouseClick(MouseEventArgs e)
+        {
+            base.OnMouseClick(e);
+            foreach (Series s in Series.ToArray())
+            {
+                int best = -1;
+                double bestDist = ClickTolerance;
+                for (int i = 0; i < s.Data.Count; i++)
+                {
+                    if (double.IsNaN(s.Data[i].X)) continue;
+                    Point p = ToPixel(s.Data[i]);
+                    double dist = Math.Sqrt((p.X - e.X) * (p.X - e.X) + (p.Y - e.Y) * (p.Y - e.Y));
+                    if (dist <= bestDist)
+                    {
+                        bestDist = dist;
+                        best = i;
+                    }
+                }
+                if (best >= 0 && ClickSeries != null) ClickSeries(this, s, best, e);
+            }
+        }
+    }
+
+    public struct PointD
+    {
+        public double X, Y;
+
+        public PointD(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+    }
+
+    public struct RectangleD
+    {
+        public double MinX, MinY, MaxX, MaxY;
+
+        public RectangleD(double minX, double minY, double maxX, double maxY)
+        {
+            MinX = minX; MinY = minY; MaxX = maxX; MaxY = maxY;
+        }
+    }
+
+    public class Header
+    {
+        public Header()
+        {
+            Lines = new string[] { "", "" };
+        }
+
+        public string[] Lines { get; set; }
+    }
+
+    public class Axes
+    {
+        public Axes(TChart chart)
+        {
+            Bottom = new Axis(chart, true);
+            Left = new Axis(chart, false);
+        }
+
+        public Axis Bottom { get; private set; }
+        public Axis Left { get; private set; }
+    }
+
+    public class Axis
+    {
+        private readonly TChart chart;
+        private readonly bool horizontal;
+
+        public Axis(TChart chart, bool horizontal)
+        {
+            this.chart = chart;
+            this.horizontal = horizontal;
+        }
+
+        public double Minimum { get { RectangleD r = chart.Range; return horizontal ? r.MinX : r.MinY; } }
+        public double Maximum { get { RectangleD r = chart.Range; return horizontal ? r.MaxX : r.MaxY; } }
+
+        public int CalcXPosValue(double value)
+        {
+            Rectangle plot = chart.PlotRect;
+            RectangleD r = chart.Range;
+            return plot.Left + (int)Math.Round((value - r.MinX) / (r.MaxX - r.MinX) * plot.Width);
+        }
+
+        public int CalcYPosValue(double value)
+        {
+            Rectangle plot = chart.PlotRect;
+            RectangleD r = chart.Range;
+            return plot.Bottom - (int)Math.Round((value - r.MinY) / (r.MaxY - r.MinY) * plot.Height);
+        }
+
+        internal double CalcPosPoint(int pixel)
+        {
+            Rectangle plot = chart.PlotRect;
+            RectangleD r = chart.Range;
+            if (horizontal) return r.MinX + (pixel - plot.Left) * (r.MaxX - r.MinX) / plot.Width;
+            return r.MinY + (plot.Bottom - pixel) * (r.MaxY - r.MinY) / plot.Height;
+        }
+    }
+
+    public class Zoom
+    {
+        private readonly TChart chart;
+        private readonly Stack<RectangleD?> history = new Stack<RectangleD?>();
+
+        public Zoom(TChart chart)
+        {
+            this.chart = chart;
+        }
+
+        internal RectangleD? Current { get; private set; }
+
+        /// <summary>Zooms to the values under a pixel rectangle; Undo goes back to the view before.</summary>
+        public void ZoomRect(Rectangle r)
+        {
+            RectangleD next = new RectangleD(chart.Axes.Bottom.CalcPosPoint(r.Left), chart.Axes.Left.CalcPosPoint(r.Bottom),
+                chart.Axes.Bottom.CalcPosPoint(r.Right), chart.Axes.Left.CalcPosPoint(r.Top));
+            history.Push(Current);
+            Current = next;
+            chart.OnZoomed();
+        }
+
+        public void Undo()
+        {
+            if (history.Count > 0) Current = history.Pop();
+            chart.Invalidate();
+        }
+    }
+}
+
+namespace Steema.TeeChart.Styles
+{
+    public abstract class Series
+    {
+        protected Series()
+        {
+            Data = new List<PointD>();
+            Color = Color.Black;
+            Active = true;
+        }
+
+        public Color Color { get; set; }
+        public string Title { get; set; }
+        public bool Active { get; set; }
+        public int Count { get { return Data.Count; } }
+        internal List<PointD> Data { get; private set; }
+
+        public void Add(double x, double y)
+        {
+            Data.Add(new PointD(x, y));
+        }
+
+        /// <summary>Adds a gap: a line is not drawn across it.</summary>
+        public void AddNull()
+        {
+            Data.Add(new PointD(double.NaN, double.NaN));
+        }
+
+        public void Clear()
+        {
+            Data.Clear();
+        }
+
+        internal abstract void Draw(Graphics g, TChart chart);
+    }
+
+    public class Line : Series
+    {
+        public int Width { get; set; }
+
+        internal override void Draw(Graphics g, TChart chart)
+        {
+            using (Pen pen = new Pen(Color, Math.Max(1, Width)))
+            {
+                for (int i = 1; i < Data.Count; i++)
+                {
+                    if (double.IsNaN(Data[i - 1].X) || double.IsNaN(Data[i].X)) continue;
+                    g.DrawLine(pen, chart.ToPixel(Data[i - 1]), chart.ToPixel(Data[i]));
+                }
+            }
+        }
+    }
+
+    public class Points : Series
+    {
+        public int Size { get; set; }
+
+        internal override void Draw(Graphics g, TChart chart)
+        {
+            int size = Math.Max(2, Size);
+            using (Brush brush = new SolidBrush(Color))
+            {
+                foreach (PointD p in Data)
+                {
+                    if (double.IsNaN(p.X)) continue;
+                    Point px = chart.ToPixel(p);
+                    g.FillRectangle(brush, px.X - size / 2, px.Y - size / 2, size, size);
+                }
+            }
+        }
+    }
+}
