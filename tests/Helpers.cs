@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -40,10 +42,10 @@ namespace MileNor.Tests
             Call(form, handler, null, EventArgs.Empty);
         }
 
-        /// <summary>Runs action, closing every modal box it shows; returns how many were closed.</summary>
-        public static int ClosingModals(Action action)
+        /// <summary>Runs action, closing every modal window it shows; returns their captions.</summary>
+        public static List<string> ClosingModals(Action action)
         {
-            int closed = 0;
+            List<string> closed = new List<string>();
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
@@ -51,8 +53,8 @@ namespace MileNor.Tests
                 {
                     if (f.Modal)
                     {
+                        closed.Add(f.Text);
                         f.Close();
-                        closed++;
                     }
                 }
             };
@@ -67,6 +69,62 @@ namespace MileNor.Tests
                 timer.Dispose();
             }
             return closed;
+        }
+    }
+
+    /// <summary>Logger records and .G00 files, made with the program's own record encoder.</summary>
+    static class Track
+    {
+        public static readonly Communication Encoder = new Communication();
+
+        public static gpsDataStruct Fix(int second, double lat, double lon, double altitudeM, int speed, byte inputs)
+        {
+            gpsDataStruct d = new gpsDataStruct(0);
+            d.year = 2025; d.month = 9; d.day = 15; d.hour = 10; d.minute = 20; d.second = (byte)second;
+            d.gps.latitude = lat; d.gps.longitude = lon; d.gps.altitude = altitudeM;
+            d.speed = speed; d.eInputs = inputs;
+            return d;
+        }
+
+        public static byte[] Record(gpsDataStruct d)
+        {
+            byte[] buf = new byte[18];
+            Encoder.MiniAir_EncodeGPS(ref d, buf);
+            return buf;
+        }
+
+        /// <summary>The local time decodeGPS gives for a fix logged (in UTC) at 10:20:second.</summary>
+        public static DateTime Local(int second)
+        {
+            return new DateTime(2025, 9, 15, 10, 20, second, DateTimeKind.Utc).ToLocalTime();
+        }
+
+        /// <summary>A .G00 file: the 32-byte header with the ID at 18, then the given bytes.</summary>
+        public static string G00(string id, params byte[][] parts)
+        {
+            List<byte> file = new List<byte>(new byte[32]);
+            byte[] idBytes = System.Text.Encoding.ASCII.GetBytes(id);
+            for (int i = 0; i < idBytes.Length; i++) file[18 + i] = idBytes[i];
+            foreach (byte[] p in parts) file.AddRange(p);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".G00");
+            File.WriteAllBytes(path, file.ToArray());
+            return path;
+        }
+
+        public static AirObserverMain Loaded(params gpsDataStruct[] fixes)
+        {
+            List<byte[]> records = new List<byte[]>();
+            foreach (gpsDataStruct f in fixes) records.Add(Record(f));
+            AirObserverMain form = new AirObserverMain();
+            Priv.Call(form, "ReadFlightLogExecute", G00("TESTLOGGER1", records.ToArray()));
+            return form;
+        }
+
+        public static string TempDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
         }
     }
 }
