@@ -56,9 +56,8 @@ namespace MileNor
         /// <summary>Degrees, minutes and thousandths of a minute, then the hemisphere letter.</summary>
         private static string angle(double value, string format, string positive, string negative)
         {
-            double abs = Math.Abs(value);
-            int degrees = (int)abs;
-            return String.Format(format, degrees, (int)((abs - degrees) * 60000)) + (value < 0 ? negative : positive);
+            long thousandths = (long)Math.Round(Math.Abs(value) * 60000);
+            return String.Format(format, thousandths / 60000, thousandths % 60000) + (value < 0 ? negative : positive);
         }
 
         private void saveButton_Click(object sender, EventArgs e)
