@@ -558,8 +558,8 @@ namespace MileNor
         }
 
         /// <summary>
-        /// Setting closeWindow means the completion handlers close the form after any running
-        /// worker ends.
+        /// Closes the form at once when no worker runs; otherwise setting closeWindow means the
+        /// completion handlers close it after the running worker ends.
         /// </summary>
         private void cancelButton_Click(object sender, EventArgs e)
         {
@@ -584,6 +584,11 @@ namespace MileNor
             finally
             {
                 closeWindow = true;
+                // With no worker running, no completion handler is left to close the form.
+                if (!this.backgroundWorker1.IsBusy && !this.backgroundWorker2.IsBusy)
+                {
+                    this.Close();
+                }
             }
 
         }

@@ -41,6 +41,11 @@ namespace Google.KML
         {
             return value.ToString("R", CultureInfo.InvariantCulture);
         }
+
+        internal static string Num(float value)
+        {
+            return value.ToString("R", CultureInfo.InvariantCulture);
+        }
     }
 
     public abstract class geFeature
@@ -303,6 +308,13 @@ namespace Google.KML
         public geIcon Icon { get; set; }
         public geHotSpot HotSpot { get; private set; }
 
+        internal geIconStyle Copy()
+        {
+            geIconStyle copy = (geIconStyle)MemberwiseClone();
+            copy.HotSpot = new geHotSpot { x = HotSpot.x, y = HotSpot.y };
+            return copy;
+        }
+
         protected override string Tag { get { return "IconStyle"; } }
 
         protected override void WriteContent(XmlWriter w)
@@ -337,6 +349,8 @@ namespace Google.KML
 
     public class geStyle : geStyleSelector
     {
+        private geIconStyle iconStyle;
+
         public geStyle(string id)
         {
             ID = id;
@@ -344,7 +358,13 @@ namespace Google.KML
 
         public geLineStyle LineStyle { get; set; }
         public gePolyStyle PolyStyle { get; set; }
-        public geIconStyle IconStyle { get; set; }
+        /// <summary>A style keeps the icon style as it was given, like its colours.</summary>
+        public geIconStyle IconStyle
+        {
+            get { return iconStyle; }
+            set { iconStyle = value == null ? null : value.Copy(); }
+        }
+
         public geLabelStyle LabelStyle { get; set; }
         public geBaloonStyle BaloonStyle { get; set; }
 

@@ -74,6 +74,18 @@ namespace MileNor.Tests
         }
 
         [Fact]
+        public void CancelClosesTheLoggerWindowOnceTheSearchIsDone()
+        {
+            DownloadForm download = new DownloadForm(new Communication(), new DownoadResult());
+            download.Show();
+            BackgroundWorker search = Priv.Get<BackgroundWorker>(download, "backgroundWorker1");
+            DateTime limit = DateTime.Now.AddSeconds(20);
+            while (search.IsBusy && DateTime.Now < limit) Application.DoEvents();
+            Priv.Click(download, "cancelButton_Click");
+            Assert.True(download.IsDisposed);
+        }
+
+        [Fact]
         public void ConfigurationWrittenIsReadBack()
         {
             Communication comms = new Communication();
