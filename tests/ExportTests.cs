@@ -54,6 +54,15 @@ namespace MileNor.Tests
         }
 
         [Fact]
+        public void TrackOfOneSpeedStillExports()
+        {
+            AirObserverMain form = Track.Loaded(Track.Fix(0, 47.5, 8.25, 300, 100, 0), Track.Fix(1, 47.51, 8.26, 300, 100, 0));
+            string dir = Track.TempDir();
+            Priv.ClosingModals(() => Priv.Call(form, "generateKMLFile", dir, "same"));
+            Assert.True(File.Exists(Path.Combine(dir, "same_Detailed.KML")));
+        }
+
+        [Fact]
         public void ExportWithNoTrackWritesNothing()
         {
             AirObserverMain form = new AirObserverMain();
