@@ -97,19 +97,26 @@ namespace Steema.TeeChart
             g.SetClip(plot);
             foreach (Series s in Series)
             {
-                if (s.Active) s.Draw(g, this);
+                s.Draw(g, r, plot);
             }
         }
 
-        internal Point ToPixel(PointD p)
+        /// <summary>
+        /// The pixel of a point, for a range and plot rectangle the caller works out once: the
+        /// auto range scans every point, so it is not worked out again for each point drawn.
+        /// </summary>
+        internal static Point ToPixel(PointD p, RectangleD r, Rectangle plot)
         {
-            return new Point(Axes.Bottom.CalcXPosValue(p.X), Axes.Left.CalcYPosValue(p.Y));
+            return new Point(plot.Left + (int)Math.Round((p.X - r.MinX) / (r.MaxX - r.MinX) * plot.Width),
+                plot.Bottom - (int)Math.Round((p.Y - r.MinY) / (r.MaxY - r.MinY) * plot.Height));
         }
 
         /// <summary>Raises ClickSeries for each series with a point near the click, giving the nearest one.</summary>
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
+            RectangleD r = Range;
+            Rectangle plot = PlotRect;
             foreach (Series s in Series.ToArray())
             {
                 int best = -1;
@@ -117,7 +124,7 @@ namespace Steema.TeeChart
                 for (int i = 0; i < s.Data.Count; i++)
                 {
                     if (double.IsNaN(s.Data[i].X)) continue;
-                    Point p = ToPixel(s.Data[i]);
+                    Point p = ToPixel(s.Data[i], r, plot);
                     double dist = Math.Sqrt((p.X - e.X) * (p.X - e.X) + (p.Y - e.Y) * (p.Y - e.Y));
                     if (dist <= bestDist)
                     {
@@ -189,16 +196,12 @@ namespace Steema.TeeChart
 
         public int CalcXPosValue(double value)
         {
-            Rectangle plot = chart.PlotRect;
-            RectangleD r = chart.Range;
-            return plot.Left + (int)Math.Round((value - r.MinX) / (r.MaxX - r.MinX) * plot.Width);
+            return TChart.ToPixel(new PointD(value, 0), chart.Range, chart.PlotRect).X;
         }
 
         public int CalcYPosValue(double value)
         {
-            Rectangle plot = chart.PlotRect;
-            RectangleD r = chart.Range;
-            return plot.Bottom - (int)Math.Round((value - r.MinY) / (r.MaxY - r.MinY) * plot.Height);
+            return TChart.ToPixel(new PointD(0, value), chart.Range, chart.PlotRect).Y;
         }
 
         internal double CalcPosPoint(int pixel)
@@ -248,12 +251,9 @@ namespace Steema.TeeChart.Styles
         {
             Data = new List<PointD>();
             Color = Color.Black;
-            Active = true;
         }
 
         public Color Color { get; set; }
-        public string Title { get; set; }
-        public bool Active { get; set; }
         public int Count { get { return Data.Count; } }
         internal List<PointD> Data { get; private set; }
 
@@ -273,21 +273,21 @@ namespace Steema.TeeChart.Styles
             Data.Clear();
         }
 
-        internal abstract void Draw(Graphics g, TChart chart);
+        internal abstract void Draw(Graphics g, RectangleD r, Rectangle plot);
     }
 
     public class Line : Series
     {
         public int Width { get; set; }
 
-        internal override void Draw(Graphics g, TChart chart)
+        internal override void Draw(Graphics g, RectangleD r, Rectangle plot)
         {
             using (Pen pen = new Pen(Color, Math.Max(1, Width)))
             {
                 for (int i = 1; i < Data.Count; i++)
                 {
                     if (double.IsNaN(Data[i - 1].X) || double.IsNaN(Data[i].X)) continue;
-                    g.DrawLine(pen, chart.ToPixel(Data[i - 1]), chart.ToPixel(Data[i]));
+                    g.DrawLine(pen, TChart.ToPixel(Data[i - 1], r, plot), TChart.ToPixel(Data[i], r, plot));
                 }
             }
         }
@@ -297,7 +297,7 @@ namespace Steema.TeeChart.Styles
     {
         public int Size { get; set; }
 
-        internal override void Draw(Graphics g, TChart chart)
+        internal override void Draw(Graphics g, RectangleD r, Rectangle plot)
         {
             int size = Math.Max(2, Size);
             using (Brush brush = new SolidBrush(Color))
@@ -305,7 +305,7 @@ namespace Steema.TeeChart.Styles
                 foreach (PointD p in Data)
                 {
                     if (double.IsNaN(p.X)) continue;
-                    Point px = chart.ToPixel(p);
+                    Point px = TChart.ToPixel(p, r, plot);
                     g.FillRectangle(brush, px.X - size / 2, px.Y - size / 2, size, size);
                 }
             }
