@@ -109,8 +109,9 @@ namespace MileNor
         }
 
         /// <summary>
-        /// Draws the course line and lists each course point (name, turn, gate length in NM), so
-        /// row i of the results list is COURSEData[i].
+        /// Puts the course line on courseSeries (fillMarkerSeries, which always follows, redraws the
+        /// chart) and lists each course point (name, turn, gate length in NM), so row i of the
+        /// results list is COURSEData[i].
         /// </summary>
         private void fillCourseSeries()
         {
@@ -121,7 +122,6 @@ namespace MileNor
                 string turn = COURSEData[i].turnDirection == Turn_Direction.RIGHT ? "R" : COURSEData[i].turnDirection == Turn_Direction.LEFT ? "L" : "R/L";
                 updateListView(resultsListView, COURSEData[i].name, turn, String.Format("{0:0.00}", COURSEData[i].length));
             }
-            tChart1.Refresh();
         }
 
         /// <summary>
@@ -266,8 +266,9 @@ namespace MileNor
         {
             string path = askFileName(new SaveFileDialog(), "Export to Google Earth", "KML files (*.KML)|*.KML");
             if (path == null) return;
-            generateKMLFile(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path));
-            if (numPoints > 0) kmlExport(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path));
+            string dir = Path.GetDirectoryName(path), name = Path.GetFileNameWithoutExtension(path);
+            generateKMLFile(dir, name);
+            if (numPoints > 0) kmlExport(dir, name);
         }
 
         private void gacToolStripMenuItem_Click(object sender, EventArgs e)

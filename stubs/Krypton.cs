@@ -14,10 +14,6 @@ namespace ComponentFactory.Krypton.Toolkit
 
     public class KryptonManager : Component
     {
-        public KryptonManager()
-        {
-        }
-
         public KryptonManager(IContainer container)
         {
             container.Add(this);
