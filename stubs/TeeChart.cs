@@ -4,6 +4,7 @@
 // (longitude), Y the left axis (latitude).
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Steema.TeeChart.Styles;
@@ -23,7 +24,7 @@ namespace Steema.TeeChart
             DoubleBuffered = true;
             BackColor = Color.White;
             Header = new Header();
-            Series = new List<Series>();
+            Series = new SeriesCollection(this);
             Axes = new Axes(this);
             Zoom = new Zoom(this);
         }
@@ -31,7 +32,7 @@ namespace Steema.TeeChart
         public Header Header { get; private set; }
         public Axes Axes { get; private set; }
         public Zoom Zoom { get; private set; }
-        public List<Series> Series { get; private set; }
+        public SeriesCollection Series { get; private set; }
 
         public event EventHandler Zoomed;
         public event SeriesEventHandler ClickSeries;
@@ -117,7 +118,7 @@ namespace Steema.TeeChart
             base.OnMouseClick(e);
             RectangleD r = Range;
             Rectangle plot = PlotRect;
-            foreach (Series s in Series.ToArray())
+            foreach (Series s in new List<Series>(Series))
             {
                 int best = -1;
                 double bestDist = ClickTolerance;
@@ -134,6 +135,23 @@ namespace Steema.TeeChart
                 }
                 if (best >= 0 && ClickSeries != null) ClickSeries(this, s, best, e);
             }
+        }
+    }
+
+    /// <summary>The chart's series; a series added here repaints the chart when its points change.</summary>
+    public class SeriesCollection : Collection<Series>
+    {
+        private readonly TChart chart;
+
+        internal SeriesCollection(TChart chart)
+        {
+            this.chart = chart;
+        }
+
+        protected override void InsertItem(int index, Series item)
+        {
+            item.Chart = chart;
+            base.InsertItem(index, item);
         }
     }
 
@@ -256,21 +274,30 @@ namespace Steema.TeeChart.Styles
         public Color Color { get; set; }
         public int Count { get { return Data.Count; } }
         internal List<PointD> Data { get; private set; }
+        internal TChart Chart { get; set; }
 
         public void Add(double x, double y)
         {
             Data.Add(new PointD(x, y));
+            Changed();
         }
 
         /// <summary>Adds a gap: a line is not drawn across it.</summary>
         public void AddNull()
         {
             Data.Add(new PointD(double.NaN, double.NaN));
+            Changed();
         }
 
         public void Clear()
         {
             Data.Clear();
+            Changed();
+        }
+
+        private void Changed()
+        {
+            if (Chart != null) Chart.Invalidate();
         }
 
         internal abstract void Draw(Graphics g, RectangleD r, Rectangle plot);
