@@ -21,6 +21,7 @@ namespace MileNor
             {
                 configForm conform = new configForm(comms, devName);
                 conform.ShowDialog(this);
+                conform.Dispose();
             }            
 		}
 

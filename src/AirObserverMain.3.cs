@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
+using System.Globalization;
+using System.Security;
 using FTD2XX_NET;
 using Steema.TeeChart.Styles;
 using System.Management;
@@ -169,18 +171,18 @@ namespace MileNor
                     // Create a list of coordinates, and add each lat/long coordinate to the KML list
                     List<geCoordinates> listCoordinates = new List<geCoordinates>();
                     geCoordinates coordinatesStart = new geCoordinates(new geAngle90(GPSData[i].gps.latitude), new geAngle180(GPSData[i].gps.longitude));
-                    coordinatesStart.Altitude = (float)GPSData[i].gps.altitude;
+                    coordinatesStart.Altitude = (float)(GPSData[i].gps.altitude / 3.28084);
 
                     // Reading index i + 1 depends on the loop bound of numPoints - 1 to stay in
                     // range.
                     geCoordinates coordinatesEnd = new geCoordinates(new geAngle90(GPSData[i + 1].gps.latitude), new geAngle180(GPSData[i + 1].gps.longitude));
-                    coordinatesEnd.Altitude = (float)GPSData[i + 1].gps.altitude;
+                    coordinatesEnd.Altitude = (float)(GPSData[i + 1].gps.altitude / 3.28084);
 
                     listCoordinates.Add(coordinatesStart);
                     listCoordinates.Add(coordinatesEnd);
                     geLineString linestring = new geLineString(listCoordinates);
-                    // Altitude mode is absolute, so points are placed at their logged altitude
-                    // without conversion, while the basic export divides by 3.28084.
+                    // Altitude mode is absolute, so the logged feet are divided by 3.28084 into
+                    // metres, as in the basic export.
                     linestring.AltitudeMode = geAltitudeModeEnum.absolute;
 
                     // Extrude - to tether to the ground
@@ -211,7 +213,7 @@ namespace MileNor
 
                     // Specify the coordinate
                     geCoordinates point = new geCoordinates(new geAngle90(GPSData[i].gps.latitude), new geAngle180(GPSData[i].gps.longitude));
-                    point.Altitude = (float)GPSData[i].gps.altitude;
+                    point.Altitude = (float)(GPSData[i].gps.altitude / 3.28084);
 
                     // Turn the coordinate into a placemark
                     gePoint gpoint = new gePoint(point);
@@ -259,9 +261,8 @@ namespace MileNor
                 // Style
                 color.SysColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);
 
-                // This single geIconStyle instance is mutated and given to several styles in turn.
-                // If a style keeps the reference rather than a copy, later changes carry over to
-                // earlier styles, so take care when reordering these blocks.
+                // Each style gets its own geIconStyle, so that a style which keeps the reference
+                // does not take on the icon, scale and hotspot set for a later style.
                 geIconStyle iconstyleLegend = new geIconStyle();
                 iconstyleLegend.Icon = new geIcon("http://maps.google.com/mapfiles/kml/pal2/icon26.png");
 
@@ -276,6 +277,7 @@ namespace MileNor
                 stylewptn.BaloonStyle = new geBaloonStyle();
                 stylewptn.BaloonStyle.Text = "<p align=\"left\" style=\"white-space:nowrap;\"><font size=\"+1\"><b>$[name]</b></font></p> <p align=\"left\">$[description]</p>";
 
+                iconstyleLegend = new geIconStyle();
                 iconstyleLegend.Icon = new geIcon("http://maps.google.com/mapfiles/kml/pal4/icon56.png");
                 iconstyleLegend.Color = color;
                 iconstyleLegend.HotSpot.x = 0.5;
@@ -291,6 +293,7 @@ namespace MileNor
                 stylewpth.ID = "gv_waypoint_highlight";
                 stylewpth.BaloonStyle = new geBaloonStyle();
                 stylewpth.BaloonStyle.Text = "<p align=\"left\" style=\"white-space:nowrap;\"><font size=\"+1\"><b>$[name]</b></font></p> <p align=\"left\">$[description]</p>";
+                iconstyleLegend = new geIconStyle();
                 iconstyleLegend.Icon = new geIcon("http://maps.google.com/mapfiles/kml/pal4/icon56.png");
                 color.SysColor = System.Drawing.Color.FromArgb(255, 255, 255, 255);  //set icon color fff
                 iconstyleLegend.Color = color;
@@ -310,6 +313,7 @@ namespace MileNor
                 styletpn.ID = "gv_trackpoint_normal";
                 styletpn.BaloonStyle = new geBaloonStyle();
                 styletpn.BaloonStyle.Text = "<p align=\"left\" style=\"white-space:nowrap;\"><font size=\"+1\"><b>$[name]</b></font></p> <p align=\"left\">$[description]</p>";
+                iconstyleLegend = new geIconStyle();
                 iconstyleLegend.Icon = new geIcon("http://maps.google.com/mapfiles/kml/pal2/icon26.png");
                 iconstyleLegend.HotSpot.x = 0;
                 iconstyleLegend.HotSpot.y = 0;
@@ -325,6 +329,7 @@ namespace MileNor
                 styletph.ID = "gv_trackpoint_highlight";
                 styletph.BaloonStyle = new geBaloonStyle();
                 styletph.BaloonStyle.Text = "<p align=\"left\" style=\"white-space:nowrap;\"><font size=\"+1\"><b>$[name]</b></font></p> <p align=\"left\">$[description]</p>";
+                iconstyleLegend = new geIconStyle();
                 iconstyleLegend.Icon = new geIcon("http://maps.google.com/mapfiles/kml/pal2/icon26.png");
                 iconstyleLegend.HotSpot.x = 0;
                 iconstyleLegend.HotSpot.y = 0;
@@ -390,7 +395,7 @@ namespace MileNor
                 builder.AppendLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://earth.google.com/kml/2.0\">");
 
                 builder.AppendLine("<Document>");
-                builder.AppendFormat("<name>{0:G}</name>\n", fname);
+                builder.AppendFormat("<name>{0:G}</name>\n", SecurityElement.Escape(fname));
                 builder.AppendLine("<open>1</open>");
                 builder.AppendLine("<Style id=\"khStyle603\">");
                 builder.AppendLine("<IconStyle id=\"khIconStyle605\"/>");
@@ -423,9 +428,8 @@ namespace MileNor
                 // 1000 ft becomes 304 m.
                 for (int i = 0; i < numPoints; i++)
                 {
-                    // {0:G} follows the current culture. On a system that uses a decimal comma
-                    // this would produce invalid KML coordinates.
-                    builder.AppendFormat("{0:G},{1:G},{2:G} ", GPSData[i].gps.longitude, GPSData[i].gps.latitude, (int)(GPSData[i].gps.altitude / 3.28084));
+                    // The invariant culture keeps the decimal point whatever the system's culture.
+                    builder.AppendFormat(CultureInfo.InvariantCulture, "{0:G},{1:G},{2:G} ", GPSData[i].gps.longitude, GPSData[i].gps.latitude, (int)(GPSData[i].gps.altitude / 3.28084));
                 }
                 builder.AppendLine("</coordinates>");
                 builder.AppendLine("</LineString>");
@@ -458,7 +462,7 @@ namespace MileNor
                 for (int i = 0; i < numPoints; i++)
                 {
                     // Coordinates are rounded to 5 decimal places, which is about 1 m.
-                    builder.AppendFormat("{0:G},{1:G},{2:G} ", Math.Round(GPSData[i].gps.longitude, 5), Math.Round(GPSData[i].gps.latitude, 5), (int)(GPSData[i].gps.altitude / 3.28084));
+                    builder.AppendFormat(CultureInfo.InvariantCulture, "{0:G},{1:G},{2:G} ", Math.Round(GPSData[i].gps.longitude, 5), Math.Round(GPSData[i].gps.latitude, 5), (int)(GPSData[i].gps.altitude / 3.28084));
                 }
                 builder.AppendLine("</coordinates>");
 

@@ -281,6 +281,7 @@ namespace MileNor
         {
             DownloadForm form = new DownloadForm(comms, downloadResult);
             form.ShowDialog(this);
+            form.Dispose();
         }
 
         private void rallyToolStripMenuItem_Click(object sender, EventArgs e)

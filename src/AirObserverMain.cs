@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Management;
@@ -111,7 +112,7 @@ namespace MileNor
 					d.gps.longitude = gpsStringCoordinateToDouble(arrayStr[1]);
 
 					double tempDouble = 0;
-					parsed = double.TryParse(arrayStr[2], out tempDouble);
+					parsed = double.TryParse(arrayStr[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempDouble);
 					
 					if (parsed)
 					{
@@ -131,9 +132,9 @@ namespace MileNor
 						else  d.turnDirection = Turn_Direction.BOTH;
 
 						if (d.turnDirection == Turn_Direction.BOTH) 
-							parsed = double.TryParse(arrayStr[3], out tempDouble); // in NM
+							parsed = double.TryParse(arrayStr[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempDouble); // in NM
 						else 
-							parsed = double.TryParse(arrayStr[3].Substring(1), out tempDouble);
+							parsed = double.TryParse(arrayStr[3].Substring(1), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tempDouble);
 					}
 					else parsed = false;
 					
@@ -289,7 +290,7 @@ namespace MileNor
 				
 				LDPData.p2.latitude = c2.latitude;
 				LDPData.p2.longitude = c2.longitude;
-				LDPData.p2.altitude = TOPData.gps.altitude;
+				LDPData.p2.altitude = LDPData.gps.altitude;
 			}
 			
 			fillMarkerSeries();			
@@ -413,7 +414,7 @@ namespace MileNor
 				string tmp = System.Text.Encoding.ASCII.GetString(longBytes);
 				tmp = tmp.Replace("\0", string.Empty).Trim();
 
-				d.gps.latitude = Convert.ToDouble(tmp);
+				d.gps.latitude = Convert.ToDouble(tmp, CultureInfo.InvariantCulture);
 				// A zero latitude is taken as a record with no fix.
 				if (d.gps.latitude == 0) 
 				{
@@ -442,7 +443,7 @@ namespace MileNor
 				string tmp2 = System.Text.Encoding.ASCII.GetString(longBytes);
 				tmp2 = tmp2.Replace("\0", string.Empty).Trim();
 				
-				d.gps.longitude = Convert.ToDouble(tmp2);
+				d.gps.longitude = Convert.ToDouble(tmp2, CultureInfo.InvariantCulture);
 				if (d.gps.longitude == 0) return -1;
 				
 				int s = buf[14]; 
@@ -520,7 +521,7 @@ namespace MileNor
 
 				if (dotCntr == 1)
 				{
-					val = Convert.ToDouble(coordinate);
+					val = Convert.ToDouble(coordinate, CultureInfo.InvariantCulture);
 				}
 				else if (dotCntr == 2)
 				{
@@ -528,9 +529,9 @@ namespace MileNor
 		
 		            string strHelp2 = strArray[1] + "." + strArray[2];
 		            
-		            val = Convert.ToDouble(strArray[0]);
+		            val = Convert.ToDouble(strArray[0], CultureInfo.InvariantCulture);
 		            
-		            double doubleHelp = Convert.ToDouble(strHelp2);
+		            double doubleHelp = Convert.ToDouble(strHelp2, CultureInfo.InvariantCulture);
 
 		            // A leading "-" is tested by text so that "-0.30.0" still gives -0.5 even
 		            // though the degrees parse to zero.
@@ -550,7 +551,7 @@ namespace MileNor
 			}
 			catch (Exception ex)
 			{
-				
+				val = 0;
 			}
 			
 			return val;			

@@ -220,6 +220,7 @@ namespace MileNor
                     ftStatus = myFtdiDevice.Write(txbuf, j, ref bytesWritten);
                     if (ftStatus != FTDI.FT_STATUS.FT_OK)
                     {
+                        usbClose();
                         return 0;
                     }
                 }
@@ -312,6 +313,8 @@ namespace MileNor
                     replyLength = 0;
                 }
             }
+            else if (commsType == "USB")
+                usbClose();
             return replyLength;
         }
 

@@ -267,6 +267,7 @@ namespace MileNor
 
             // The selected list item decides the link. Its subitem 1 holds "USB" or "SERIAL".
             string c = getCommsType(0);
+            System.IO.FileStream fout = null;
 
             try
             {
@@ -278,7 +279,7 @@ namespace MileNor
                     if (c == "SERIAL")
                     {
                         // Serial downloads run at 56000 baud, and the rate is set back to 9600
-                        // after the download, whether it succeeded or failed.
+                        // after the download, whether it succeeded, failed or was cancelled.
                         comms.setBaud(56000);
                     }
 
@@ -314,7 +315,7 @@ namespace MileNor
                     System.IO.File.Delete(filepath);
 
                     System.IO.FileInfo fi = new System.IO.FileInfo(filepath);
-                    System.IO.FileStream fout = fi.OpenWrite();
+                    fout = fi.OpenWrite();
 
                     System.IO.StreamWriter sw = new System.IO.StreamWriter(fout);
                     fout.Flush();
@@ -328,8 +329,6 @@ namespace MileNor
                         if (worker.CancellationPending)
                         {
                             e.Cancel = true;
-                            // Returning here skips closing the file and resetting the serial baud
-                            // rate below.
                             return;
                         }
 
@@ -420,6 +419,9 @@ namespace MileNor
 
                     } while ((start8kBlock != free8kBlocks) && (err <= 3));
 
+                    // Both read errors leave the loop with the last read failed; only a whole
+                    // download is reported complete.
+                    e.Result = read_ok > 0;
                     sw.Close();
                     fout.Close();
                 }
@@ -428,10 +430,17 @@ namespace MileNor
             {
                 MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-
-            if (c == "SERIAL")
+            finally
             {
-                comms.setBaud(9600);
+                if (fout != null)
+                {
+                    fout.Close();
+                }
+
+                if (c == "SERIAL")
+                {
+                    comms.setBaud(9600);
+                }
             }
 
             updateStatus("Done", 0);
@@ -451,8 +460,8 @@ namespace MileNor
                 statusProgressBar.Visible = false;
 
                 // The main form is told about a completed download only when the worker was not
-                // cancelled.
-                if (!e.Cancelled)
+                // cancelled and read the whole logger.
+                if (!e.Cancelled && e.Result is true)
                 {
                     MessageBox.Show("\nDownload complete\t\t\n\n", "LOGGER DOWNLOAD", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     downloadResult.fireDownloadCompletEvent(filepath);

@@ -308,13 +308,6 @@ namespace Google.KML
         public geIcon Icon { get; set; }
         public geHotSpot HotSpot { get; private set; }
 
-        internal geIconStyle Copy()
-        {
-            geIconStyle copy = (geIconStyle)MemberwiseClone();
-            copy.HotSpot = new geHotSpot { x = HotSpot.x, y = HotSpot.y };
-            return copy;
-        }
-
         protected override string Tag { get { return "IconStyle"; } }
 
         protected override void WriteContent(XmlWriter w)
@@ -349,8 +342,6 @@ namespace Google.KML
 
     public class geStyle : geStyleSelector
     {
-        private geIconStyle iconStyle;
-
         public geStyle(string id)
         {
             ID = id;
@@ -358,12 +349,7 @@ namespace Google.KML
 
         public geLineStyle LineStyle { get; set; }
         public gePolyStyle PolyStyle { get; set; }
-        /// <summary>A style keeps the icon style as it was given, like its colours.</summary>
-        public geIconStyle IconStyle
-        {
-            get { return iconStyle; }
-            set { iconStyle = value == null ? null : value.Copy(); }
-        }
+        public geIconStyle IconStyle { get; set; }
 
         public geLabelStyle LabelStyle { get; set; }
         public geBaloonStyle BaloonStyle { get; set; }

@@ -98,6 +98,21 @@ namespace MileNor.Tests
             form.Close();
         }
 
+        [Fact]
+        public void CourseFileReadsTheSameUnderACommaCulture()
+        {
+            string path;
+            AirObserverMain form = null;
+            object decimalDegrees = null;
+            Priv.InCommaCulture(() =>
+            {
+                form = LoadCourse(out path);
+                decimalDegrees = Priv.Call(form, "gpsStringCoordinateToDouble", "47.25");
+            });
+            dataCourseStruct isp = Priv.Get<dataCourseStruct[]>(form, "COURSEData")[0];
+            Assert.Equal(new[] { 47.5, 8.5, 1.0, 47.25 }, new[] { isp.gps.latitude, isp.gps.longitude, isp.length, (double)decimalDegrees });
+        }
+
         [Theory]
         [InlineData("47.5", 47.5)]
         [InlineData("47.30.30", 47.505)]

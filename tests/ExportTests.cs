@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -39,7 +40,10 @@ namespace MileNor.Tests
             XElement points = folders.Single(f => (string)f.Attribute("id") == "track points");
             Assert.Equal(3, paths.Elements(Kml + "Placemark").Count());
             Assert.Equal(4, points.Elements(Kml + "Placemark").Count());
-            Assert.Equal("8.25,47.5,984", points.Descendants(Kml + "coordinates").First().Value);
+            // Logged in feet (300 m gives 984 ft), placed in metres like the basic export.
+            string[] first = points.Descendants(Kml + "coordinates").First().Value.Split(',');
+            Assert.Equal(new[] { "8.25", "47.5" }, first.Take(2));
+            Assert.Equal(984 / 3.28084, double.Parse(first[2], CultureInfo.InvariantCulture), 3);
             string[] iconColours = points.Descendants(Kml + "IconStyle").Select(s => s.Element(Kml + "color").Value).ToArray();
             Assert.Equal(3, iconColours.Distinct().Count());
             Assert.Equal(iconColours[2], iconColours[3]);
@@ -51,6 +55,17 @@ namespace MileNor.Tests
             XNamespace kml20 = "http://earth.google.com/kml/2.0";
             string[] track = basic.Descendants(kml20 + "coordinates").First().Value.Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(new[] { "8.25,47.5,299", "8.26,47.51,309", "8.27,47.52,319", "8.28,47.53,329" }, track);
+        }
+
+        [Fact]
+        public void BasicExportWritesPointCoordinatesUnderACommaCulture()
+        {
+            AirObserverMain form = FourFixes();
+            string dir = Track.TempDir();
+            Priv.InCommaCulture(() => Priv.ClosingModals(() => Priv.Call(form, "kmlExport", dir, "trk")));
+            XNamespace kml20 = "http://earth.google.com/kml/2.0";
+            XElement[] tracks = XDocument.Load(Path.Combine(dir, "trk_Basic.KML")).Descendants(kml20 + "coordinates").ToArray();
+            Assert.All(tracks, t => Assert.StartsWith("8.25,47.5,299 8.26,47.51,309", t.Value.Trim()));
         }
 
         [Fact]

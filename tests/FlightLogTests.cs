@@ -81,6 +81,17 @@ namespace MileNor.Tests
         }
 
         [Fact]
+        public void DecodeReadsPointCoordinatesUnderACommaCulture()
+        {
+            AirObserverMain form = new AirObserverMain();
+            gpsDataStruct d = new gpsDataStruct(0);
+            int result = 0;
+            Priv.InCommaCulture(() => result = Decode(form, Track.Record(Track.Fix(0, 47.5, 8.25, 300, 100, 0)), out d));
+            Assert.Equal(0, result);
+            Assert.Equal(new[] { 47.5, 8.25 }, new[] { d.gps.latitude, d.gps.longitude });
+        }
+
+        [Fact]
         public void SpeedWrapsPast255AfterASpeedOf220OrMore()
         {
             AirObserverMain form = new AirObserverMain();

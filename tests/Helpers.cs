@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -40,6 +43,21 @@ namespace MileNor.Tests
         public static void Click(object form, string handler)
         {
             Call(form, handler, null, EventArgs.Empty);
+        }
+
+        /// <summary>Runs action under a culture whose numbers take a decimal comma.</summary>
+        public static void InCommaCulture(Action action)
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
         }
 
         /// <summary>Runs action, closing every modal window it shows; returns their captions.</summary>

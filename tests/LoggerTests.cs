@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using FTD2XX_NET;
 using Xunit;
 
 namespace MileNor.Tests
@@ -43,26 +44,42 @@ namespace MileNor.Tests
             }
         }
 
-        [Fact]
-        public void DownloadSavesTheLogAndTheMainFormOpensIt()
+        /// <summary>The logger window after a search, with the USB logger it found checked.</summary>
+        static DownloadForm SearchedAndChecked(AirObserverMain main, out ListViewItem usb)
         {
-            AirObserverMain main = new AirObserverMain();
             Communication comms = Priv.Get<Communication>(main, "comms");
             DownloadForm download = new DownloadForm(comms, Priv.Get<DownoadResult>(main, "downloadResult"));
             Priv.Call(download, "getConnectedDevices");
             ListView loggers = Priv.Get<ListView>(download, "loggerlistView");
-            ListViewItem usb = loggers.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "USB");
-            Assert.Equal(comms.readLoggerID("USB"), usb.Text);
-
+            usb = loggers.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "USB");
             usb.Checked = true;
             Priv.Call(download, "loggerlistView_ItemChecked", loggers, new ItemCheckedEventArgs(usb));
-            string saved = Path.Combine(Track.TempDir(), "log.G00");
+            return download;
+        }
+
+        /// <summary>Runs the download worker and hands its outcome to the completion handler, as BackgroundWorker does; returns the boxes shown.</summary>
+        static List<string> Download(DownloadForm download, string saved)
+        {
             Priv.Set(download, "filepath", saved);
             BackgroundWorker worker = Priv.Get<BackgroundWorker>(download, "backgroundWorker2");
-            Priv.Call(download, "backgroundWorker2_DoWork", worker, new DoWorkEventArgs(null));
-            List<string> boxes = Priv.ClosingModals(() =>
-                Priv.Call(download, "backgroundWorker2_RunWorkerCompleted", worker, new RunWorkerCompletedEventArgs(null, null, false)));
-            Assert.Equal(new[] { "LOGGER DOWNLOAD" }, boxes);
+            DoWorkEventArgs work = new DoWorkEventArgs(null);
+            return Priv.ClosingModals(() =>
+            {
+                Priv.Call(download, "backgroundWorker2_DoWork", worker, work);
+                Priv.Call(download, "backgroundWorker2_RunWorkerCompleted", worker, new RunWorkerCompletedEventArgs(work.Result, null, work.Cancel));
+            });
+        }
+
+        [Fact]
+        public void DownloadSavesTheLogAndTheMainFormOpensIt()
+        {
+            AirObserverMain main = new AirObserverMain();
+            ListViewItem usb;
+            DownloadForm download = SearchedAndChecked(main, out usb);
+            Assert.Equal(Priv.Get<Communication>(main, "comms").readLoggerID("USB"), usb.Text);
+
+            string saved = Path.Combine(Track.TempDir(), "log.G00");
+            Assert.Equal(new[] { "LOGGER DOWNLOAD" }, Download(download, saved));
 
             Assert.Equal(usb.Text, Encoding.ASCII.GetString(File.ReadAllBytes(saved), 18, 11));
             Assert.Equal(5, Priv.Get<int>(main, "numPoints"));
@@ -71,6 +88,26 @@ namespace MileNor.Tests
             Assert.Equal(new[] { 47.5, 47.51, 47.52, 47.53, 47.54 }, fixes.Take(5).Select(f => f.gps.latitude).ToArray());
             Assert.Equal(usb.Text.Trim(), Priv.Get<string>(main, "loggerSerialNo"));
             Assert.Equal("1.2a", Priv.Get<string>(main, "loggerVerNo"));
+        }
+
+        [Fact]
+        public void FailedOrCancelledDownloadIsNotReportedComplete()
+        {
+            ListViewItem usb;
+            DownloadForm download = SearchedAndChecked(new AirObserverMain(), out usb);
+            // The file cannot be written: its folder is gone.
+            Assert.DoesNotContain("LOGGER DOWNLOAD", Download(download, Path.Combine(Track.TempDir(), "gone", "log.G00")));
+
+            // The logger is unplugged after the search, so its memory cannot be read.
+            Environment.SetEnvironmentVariable("FTDI_LOGGER_IMAGE", null);
+            string saved = Path.Combine(Track.TempDir(), "log.G00");
+            Assert.DoesNotContain("LOGGER DOWNLOAD", Download(download, saved));
+
+            // Cancelled at once: the file is closed with the header written so far.
+            Environment.SetEnvironmentVariable("FTDI_LOGGER_IMAGE", image);
+            Priv.Get<BackgroundWorker>(download, "backgroundWorker2").CancelAsync();
+            Assert.Empty(Download(download, saved));
+            Assert.Equal(32, new FileInfo(saved).Length);
         }
 
         [Fact]
@@ -96,6 +133,8 @@ namespace MileNor.Tests
             Priv.Get<NumericUpDown>(first, "intervalUpDown").Value = 5;
             Priv.Get<NumericUpDown>(first, "offsetUpDown").Value = 120;
             Assert.Equal(new[] { "Configure Logger" }, Priv.ClosingModals(() => Priv.Click(first, "writeButton_Click")));
+            // The ID write asks for no reply, and still leaves the USB device closed.
+            Assert.False(Priv.Get<FTDI>(comms, "myFtdiDevice").IsOpen);
 
             configForm again = new configForm(comms, "USB");
             Priv.Call(again, "configForm_Load", null, EventArgs.Empty);
