@@ -15,7 +15,7 @@ namespace MileNor
         private const int MAX_SIZE_DATA = 120000;
         private const int MAX_SIZE_COURSE = 100;
         // Size of the text buffer decodeGPS builds a coordinate in ("+008.12345" and a terminator).
-        private const int GPIO_5 = 11;
+        private const int COORDINATE_TEXT_SIZE = 11;
         // 1 when the speeds are logged for agricultural observation, in km/h rather than knots.
         private int AGRI_OBS = 0;
         private int Over220 = 0;

@@ -394,27 +394,27 @@ namespace MileNor
 
 				// Latitude is rebuilt as ASCII text, sign then BCD digits with the point after two
 				// integer digits, e.g. "+47.12345", and then parsed.
-				byte[] longBytes = new byte[GPIO_5];
+				byte[] coordinateBytes = new byte[COORDINATE_TEXT_SIZE];
 				
 				if ((buf[5]&0xF0) > 0) 
-					longBytes[0] = (byte)0x2B; //+
+					coordinateBytes[0] = 0x2B; //+
 				else 
-					longBytes[0] = (byte)0x2D; //-
+					coordinateBytes[0] = 0x2D; //-
 				
-				longBytes[1] = (byte)((buf[5]&0xF) | (byte)0x30); 
-				longBytes[2] = (byte)(((buf[6]&0xF0)>>4) | (byte)0x30);
-				longBytes[3] = (byte)0x2E; // .
-				longBytes[4] = (byte)((buf[6]&0x0F) | (byte)0x30);
-				longBytes[5] = (byte)(((buf[7]&0xF0)>>4) | (byte)0x30);
-				longBytes[6] = (byte)((buf[7]&0x0F) | (byte)0x30);
-				longBytes[7] = (byte)(((buf[8]&0xF0) >> 4) | (byte)0x30);
-				longBytes[8] = (byte)((buf[8]&0x0F) | (byte)0x30);
-				longBytes[9] = (byte)0x00;
+				coordinateBytes[1] = (byte)((buf[5]&0xF) | 0x30); 
+				coordinateBytes[2] = (byte)(((buf[6]&0xF0)>>4) | 0x30);
+				coordinateBytes[3] = 0x2E; // .
+				coordinateBytes[4] = (byte)((buf[6]&0x0F) | 0x30);
+				coordinateBytes[5] = (byte)(((buf[7]&0xF0)>>4) | 0x30);
+				coordinateBytes[6] = (byte)((buf[7]&0x0F) | 0x30);
+				coordinateBytes[7] = (byte)(((buf[8]&0xF0) >> 4) | 0x30);
+				coordinateBytes[8] = (byte)((buf[8]&0x0F) | 0x30);
+				coordinateBytes[9] = 0x00;
 
-				string tmp = System.Text.Encoding.ASCII.GetString(longBytes);
-				tmp = tmp.Replace("\0", string.Empty).Trim();
+				string latitudeText = System.Text.Encoding.ASCII.GetString(coordinateBytes);
+				latitudeText = latitudeText.Replace("\0", string.Empty).Trim();
 
-				d.gps.latitude = Convert.ToDouble(tmp, CultureInfo.InvariantCulture);
+				d.gps.latitude = Convert.ToDouble(latitudeText, CultureInfo.InvariantCulture);
 				// A zero latitude is taken as a record with no fix.
 				if (d.gps.latitude == 0) 
 				{
@@ -425,25 +425,25 @@ namespace MileNor
 				// index 10 is set to zero so the earlier terminator at index 9 cannot cut it
 				// short.
 				if ((buf[9]&0xF0) > 0) 
-					longBytes[0] = (byte)0x2B; //+
+					coordinateBytes[0] = 0x2B; //+
 				else 
-					longBytes[0] = (byte)0x2D; //-
+					coordinateBytes[0] = 0x2D; //-
 				
-				longBytes[1] = (byte)((buf[9]&0x0F)| (byte)0x30); 
-				longBytes[2] = (byte)(((buf[10]&0xF0)>>4) | (byte)0x30);
-				longBytes[3] = (byte)((buf[10]&0x0F) | (byte)0x30);
-				longBytes[4] = (byte)0x2E; // .
-				longBytes[5] = (byte)(((buf[11]&0xF0)>>4) | (byte)0x30);
-				longBytes[6] = (byte)((buf[11]&0x0F) | (byte)0x30);
-				longBytes[7] = (byte)(((buf[12]&0xF0) >> 4) | (byte)0x30);
-				longBytes[8] = (byte)((buf[12]&0x0F) | (byte)0x30);
-				longBytes[9] = (byte)(((buf[13]&0xF0) >> 4) | (byte)0x30);
-				longBytes[10] = (byte)0x00;
+				coordinateBytes[1] = (byte)((buf[9]&0x0F)| 0x30); 
+				coordinateBytes[2] = (byte)(((buf[10]&0xF0)>>4) | 0x30);
+				coordinateBytes[3] = (byte)((buf[10]&0x0F) | 0x30);
+				coordinateBytes[4] = 0x2E; // .
+				coordinateBytes[5] = (byte)(((buf[11]&0xF0)>>4) | 0x30);
+				coordinateBytes[6] = (byte)((buf[11]&0x0F) | 0x30);
+				coordinateBytes[7] = (byte)(((buf[12]&0xF0) >> 4) | 0x30);
+				coordinateBytes[8] = (byte)((buf[12]&0x0F) | 0x30);
+				coordinateBytes[9] = (byte)(((buf[13]&0xF0) >> 4) | 0x30);
+				coordinateBytes[10] = 0x00;
 
-				string tmp2 = System.Text.Encoding.ASCII.GetString(longBytes);
-				tmp2 = tmp2.Replace("\0", string.Empty).Trim();
+				string longitudeText = System.Text.Encoding.ASCII.GetString(coordinateBytes);
+				longitudeText = longitudeText.Replace("\0", string.Empty).Trim();
 				
-				d.gps.longitude = Convert.ToDouble(tmp2, CultureInfo.InvariantCulture);
+				d.gps.longitude = Convert.ToDouble(longitudeText, CultureInfo.InvariantCulture);
 				if (d.gps.longitude == 0) return -1;
 				
 				int s = buf[14]; 
@@ -459,9 +459,9 @@ namespace MileNor
                 // The raw speed is scaled by one of two factors depending on AGRI_OBS, and the
                 // fraction is truncated.
                 if (AGRI_OBS == 1) 
-                	d.speed = (int)((float)s * 1.602); 
+                	d.speed = (int)(s * 1.602); 
                 else 
-                	d.speed = (int)((float)s * 0.86842); 
+                	d.speed = (int)(s * 0.86842); 
                 
 				// The low nibble of byte 13 holds inverted input lines, so a 0 bit means the input
 				// is active; the high nibble holds the last longitude digit.
