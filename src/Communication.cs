@@ -91,8 +91,7 @@ namespace MileNor
                     
                      foreach(uint baud in Bauds)
                     {
-                        int b = (int)baud;
-                        port.BaudRate = b;
+                        port.BaudRate = (int)baud;
                         if (!port.IsOpen)
                             port.Open();
                         port.Write(txstr, 0, j);
@@ -291,10 +290,10 @@ namespace MileNor
                 {
                     // XOR of the length byte, the payload and the checksum, stopping before the
                     // trailing F2, is zero for an intact frame.
-                    byte cHecksum = ReceiveArray[1];
+                    byte checksum = ReceiveArray[1];
                     for (i = 2; i < ReceiveArray.Count - 1; i++)
-                        cHecksum ^= ReceiveArray[i];
-                    if (cHecksum == 0)
+                        checksum ^= ReceiveArray[i];
+                    if (checksum == 0)
                     {
                         // Drops F0, the length, the checksum and F2, so rxBuf[0] is the echoed
                         // command byte.
@@ -368,26 +367,26 @@ namespace MileNor
         public bool writeLoggerConfig(int logInterval, int gmtOffset, string ID, string commsType)
         {
             bool retVal = false;
-            int loginterval;
+            int sentInterval;
             UInt32 rxLen = 0;
             int failCount = 0;
 
             // An interval of 0 is sent as 1.
             if(logInterval==0)
-                loginterval=1;
+                sentInterval=1;
             else
-                loginterval = logInterval;
+                sentInterval = logInterval;
             // The ID is cut to 11 characters with spaces turned into underscores. Its bytes go
             // after 'H' in a 20-byte command, so the rest of the command stays zero.
-            byte[] badd = Encoding.ASCII.GetBytes((ID.Substring(0,ID.Length>11?11:ID.Length)).Replace(' ','_'));
+            byte[] idBytes = Encoding.ASCII.GetBytes((ID.Substring(0,ID.Length>11?11:ID.Length)).Replace(' ','_'));
             //Initialise Logging Interval
             byte[] cmd = new byte[6];
 
             cmd[0] = 0xD1;
             cmd[1] = Convert.ToByte('W');
             // The interval is sent big-endian. For 300 that is 01 2C.
-            cmd[2] = (byte)(loginterval / 256);
-            cmd[3] = (byte)(loginterval % 256);
+            cmd[2] = (byte)(sentInterval / 256);
+            cmd[3] = (byte)(sentInterval % 256);
             // The offset is sent in 30-unit steps, so 330 becomes 11 and any remainder is dropped.
             cmd[4] = (byte)(gmtOffset / 30);
             cmd[5] = 1;
@@ -403,7 +402,7 @@ namespace MileNor
             rxLen = 0;
             byte[] cmd2 = new byte[20];
             cmd2[0] = (byte)'H';
-            Array.Copy(badd, 0, cmd2, 1, badd.Length);
+            Array.Copy(idBytes, 0, cmd2, 1, idBytes.Length);
             // The ID write asks for no reply, so its outcome never affects the return value.
             rxLen = sendMsg(cmd2, false, commsType);
 
@@ -654,14 +653,13 @@ namespace MileNor
             newEnds[59] = 0x12;
             newEnds[61] = 0x12;
             newEnds[63] = 0x12;
-            byte[] newQuadEnds = newEnds;
 
             cmdline[0] = 0xB1;
             cmdline[1] = 0x46;
             cmdline[2] = 32;
             // The command is B1 46, then the tag count 32, then the 64 tag bytes (32 tags of 2
             // bytes), 67 bytes in all.
-            Array.Copy(newQuadEnds, 0, cmdline, 3, 64);
+            Array.Copy(newEnds, 0, cmdline, 3, 64);
             UInt32 rxLen = sendMsg(cmdline, true, commsType);
             // A successful erase echoes exactly B1 46.
             if (rxLen == 2)
