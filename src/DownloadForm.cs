@@ -153,16 +153,16 @@ namespace MileNor
             }
             else
             {
-                ListViewItem list = new ListViewItem(name);
-                ListViewItem.ListViewSubItem sublist = new ListViewItem.ListViewSubItem(list, comms);
-                ListViewItem.ListViewSubItem sublist1 = new ListViewItem.ListViewSubItem(list, port.ToString());
-                sublist.Name = "comms";
-                sublist1.Name = "port";
+                ListViewItem item = new ListViewItem(name);
+                ListViewItem.ListViewSubItem commsSubItem = new ListViewItem.ListViewSubItem(item, comms);
+                ListViewItem.ListViewSubItem portSubItem = new ListViewItem.ListViewSubItem(item, port);
+                commsSubItem.Name = "comms";
+                portSubItem.Name = "port";
 
-                list.SubItems.Insert(1, sublist);
-                list.SubItems.Insert(2, sublist1);
-                this.loggerlistView.Items.Add(list);
-                updateItemList(list);
+                item.SubItems.Insert(1, commsSubItem);
+                item.SubItems.Insert(2, portSubItem);
+                this.loggerlistView.Items.Add(item);
+                updateItemList(item);
             }
         }
 
@@ -261,9 +261,9 @@ namespace MileNor
             string loggerId = "";
             string loggerFw = "";
             byte[] data = new byte[256];
-            int used8kBlocks = 0;
-            uint used8kBlocks2 = 0;
-            uint free8kBlocks = 0;
+            int totalUsedBlocks = 0;
+            uint lowestSeq = 0;
+            uint lowestBlock = 0;
 
             // The selected list item decides the link. Its subitem 1 holds "USB" or "SERIAL".
             string c = getCommsType(0);
@@ -302,13 +302,13 @@ namespace MileNor
                         }
                     }
 
-                    used8kBlocks = comms.getUsedGPSBlockCount(ref used8kBlocks2, ref free8kBlocks, c);
+                    totalUsedBlocks = comms.getUsedGPSBlockCount(ref lowestSeq, ref lowestBlock, c);
 
                     int err = 0;
                     int usedBlocksCount = 0;
-                    // Reading starts at the block number returned in free8kBlocks and walks
+                    // Reading starts at the block number returned in lowestBlock and walks
                     // forward; the loop ends when it comes back around to that same number.
-                    int start8kBlock = (int)free8kBlocks;
+                    int currentBlock = (int)lowestBlock;
                     double prog = 0;
 
                     //remove the file if it already exists
@@ -335,7 +335,7 @@ namespace MileNor
                         // The first 32 bytes of each block are read as a header. Byte 0 must have
                         // 0x1 in its high nibble, and bytes 16-17 must not be 0xFFFF, before the
                         // block's log is read.
-                        read_ok = comms.flashReadData(data, 32, start8kBlock, 0, c);
+                        read_ok = comms.flashReadData(data, 32, currentBlock, 0, c);
 
                         if (read_ok > 0)
                         {
@@ -369,7 +369,7 @@ namespace MileNor
                                             return;
                                         }
 
-                                        read_ok = comms.flashReadData(data, (byte)step, start8kBlock, (uint)(i * step), c);
+                                        read_ok = comms.flashReadData(data, (byte)step, currentBlock, (uint)(i * step), c);
 
                                         if (read_ok > 0)
                                         {
@@ -382,13 +382,13 @@ namespace MileNor
                                             else
                                                 fout.Write(data, 0, step);
 
-                                            // Progress is i*step over 0x200*step, so used8kBlocks
+                                            // Progress is i*step over 0x200*step, so totalUsedBlocks
                                             // cancels out and the bar tracks only the page within
                                             // the current block. Example: i=256 gives
                                             // 256*128/(512*128)*100 = 50, and the bar restarts for
                                             // each block.
-                                            prog = ((double)(used8kBlocks * i * step) / (double)(used8kBlocks * 0x200 * (double)step)) * 100;
-                                            updateStatus(string.Format("Downloading Block {0:G} of {1:G} ", usedBlocksCount, used8kBlocks), (int)prog);
+                                            prog = ((double)(totalUsedBlocks * i * step) / (double)(totalUsedBlocks * 0x200 * (double)step)) * 100;
+                                            updateStatus(string.Format("Downloading Block {0:G} of {1:G} ", usedBlocksCount, totalUsedBlocks), (int)prog);
                                             i++;
                                         }
                                         else
@@ -409,15 +409,15 @@ namespace MileNor
                             MessageBox.Show("\n\nError reading from logger", "Logger Download\t\t\n\n", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
                         }
-                        start8kBlock = start8kBlock + 1;
+                        currentBlock = currentBlock + 1;
                         // Block numbers wrap from 0x1F back to 0, so at most 0x20 blocks are
                         // visited before the loop returns to the start block.
-                        if (start8kBlock >= 0x20)
+                        if (currentBlock >= 0x20)
                         {
-                            start8kBlock = 0;
+                            currentBlock = 0;
                         }
 
-                    } while ((start8kBlock != free8kBlocks) && (err <= 3));
+                    } while ((currentBlock != lowestBlock) && (err <= 3));
 
                     // Both read errors leave the loop with the last read failed; only a whole
                     // download is reported complete.
