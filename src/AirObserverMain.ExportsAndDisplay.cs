@@ -31,11 +31,11 @@ namespace MileNor
                 MessageBox.Show("\n\nNo track loaded!\t\t\n\n", "Export Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            string filex;
+            string kmlPath;
 
             try
             {
-                filex = String.Format("{0:G}\\{1:G}_Detailed.KML", fDir, fname);
+                kmlPath = String.Format("{0:G}\\{1:G}_Detailed.KML", fDir, fname);
 
                 geKML kmlfile;
 
@@ -209,7 +209,7 @@ namespace MileNor
                     speed = GPSData[i].speed;
 
                     // Convert int to datetime format
-                    DateTime trackDate = new DateTime(GPSData[i].year, (int)GPSData[i].month, (int)GPSData[i].day, (int)GPSData[i].hour, (int)GPSData[i].minute, (int)GPSData[i].second);
+                    DateTime trackDate = new DateTime(GPSData[i].year, GPSData[i].month, GPSData[i].day, GPSData[i].hour, GPSData[i].minute, GPSData[i].second);
 
                     // Specify the coordinate
                     geCoordinates point = new geCoordinates(new geAngle90(GPSData[i].gps.latitude), new geAngle180(GPSData[i].gps.longitude));
@@ -361,17 +361,17 @@ namespace MileNor
                 kmlfile = new geKML(newDocument);
 
                 // Deletes any existing file first so the export always replaces it.
-                if (File.Exists(filex))
+                if (File.Exists(kmlPath))
                 {
-                    File.Delete(filex);
+                    File.Delete(kmlPath);
                 }
-                File.WriteAllBytes(filex, kmlfile.ToKML());
+                File.WriteAllBytes(kmlPath, kmlfile.ToKML());
 
-                MessageBox.Show("\t\t\n" + filex + "\n\nSuccesfully Created!\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("\t\t\n" + kmlPath + "\n\nSuccesfully Created!\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                MessageBox.Show("\t\t\nFailed to Export to Google Earth !!\n\n" + exx.Message + "\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("\t\t\nFailed to Export to Google Earth !!\n\n" + ex.Message + "\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
         }
@@ -388,10 +388,10 @@ namespace MileNor
                 return;
             }
             StringBuilder builder = new StringBuilder();
-            string filex;
+            string kmlPath;
             try
             {
-                filex = String.Format("{0:G}\\{1:G}_Basic.KML", fDir, fname);
+                kmlPath = String.Format("{0:G}\\{1:G}_Basic.KML", fDir, fname);
                 builder.AppendLine("<?xml version=\"1.0\" encoding=\"UTF-8\"?><kml xmlns=\"http://earth.google.com/kml/2.0\">");
 
                 builder.AppendLine("<Document>");
@@ -475,22 +475,22 @@ namespace MileNor
 
                 // Deleting first matters because OpenWrite does not truncate, so a longer old file
                 // would leave trailing bytes.
-                if (File.Exists(filex))
+                if (File.Exists(kmlPath))
                 {
-                    File.Delete(filex);
+                    File.Delete(kmlPath);
                 }
-                FileInfo info = new FileInfo(filex);
-                FileStream streamx = info.OpenWrite();
-                StreamWriter streamy = new StreamWriter(streamx);
-                streamy.Write(builder.ToString());
-                streamy.Close();
-                streamx.Close();
+                FileInfo info = new FileInfo(kmlPath);
+                FileStream stream = info.OpenWrite();
+                StreamWriter writer = new StreamWriter(stream);
+                writer.Write(builder.ToString());
+                writer.Close();
+                stream.Close();
 
-                MessageBox.Show("\t\t\n" + filex + "\n\nSuccesfully Created!\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show("\t\t\n" + kmlPath + "\n\nSuccesfully Created!\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                MessageBox.Show("\t\t\nFailed to Export to Google Earth !!\n\n" + exx.Message + "\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("\t\t\nFailed to Export to Google Earth !!\n\n" + ex.Message + "\t\t\n\n", "Google Earth Export", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
         }
@@ -529,8 +529,8 @@ namespace MileNor
                 latitudeLabel.Text = String.Format("{0:G}", degToString(GPSData[i].gps.latitude));
                 longitudeLabel.Text = String.Format("{0:G}", degToString(GPSData[i].gps.longitude));
                 altitudeLabel.Text = String.Format("{0:G} feet", (int)GPSData[i].gps.altitude);
-                timeLabel.Text = String.Format("{0,2:00}H{1,2:00}:{2,2:00}", (int)GPSData[i].hour, (int)GPSData[i].minute, (int)GPSData[i].second);
-                dateLabel.Text = String.Format("{0,2:00}/{1,2:00}/{2,4:0000}", (int)GPSData[i].day, (int)GPSData[i].month, (int)GPSData[i].year);
+                timeLabel.Text = String.Format("{0,2:00}H{1,2:00}:{2,2:00}", GPSData[i].hour, GPSData[i].minute, GPSData[i].second);
+                dateLabel.Text = String.Format("{0,2:00}/{1,2:00}/{2,4:0000}", GPSData[i].day, GPSData[i].month, GPSData[i].year);
                 pntNrLabel.Text = String.Format("{0:G}", i);
                 // Point 0 has no earlier point to compute a course from, so speed is left
                 // unchanged and the track shows "Unknown".
@@ -540,11 +540,11 @@ namespace MileNor
                     // value is not converted.
                     if (AGRI_OBS == 1)
                     {
-                        speedLabel.Text = String.Format("{0,3:000} km/h", (int)GPSData[i].speed);
+                        speedLabel.Text = String.Format("{0,3:000} km/h", GPSData[i].speed);
                     }
                     else
                     {
-                        speedLabel.Text = String.Format("{0,3:000} kts", (int)GPSData[i].speed);
+                        speedLabel.Text = String.Format("{0,3:000} kts", GPSData[i].speed);
                     }
 
                     trackLabel.Text = String.Format("{0,5:000.0} deg", (float)course(GPSData[i - 1].gps, GPSData[i].gps));
@@ -667,15 +667,15 @@ namespace MileNor
         {
             try
             {
-                int dummy = -1;
+                int rowIndex = -1;
                 // SelectedIndices[0] throws when nothing is selected, for example during
                 // deselection. The empty catch block swallows that case.
-                dummy = resultsListView.SelectedIndices[0];
-                selectedIndex = dummy;
+                rowIndex = resultsListView.SelectedIndices[0];
+                selectedIndex = rowIndex;
 
-                if ((dummy >= 0) && (dummy < coursePoints))
+                if ((rowIndex >= 0) && (rowIndex < coursePoints))
                 {
-                    wgs84Struct point = COURSEData[dummy].gps;
+                    wgs84Struct point = COURSEData[rowIndex].gps;
 
                     // Undoes every zoom recorded so far, so the new zoom starts from the full
                     // view.
